@@ -22,8 +22,8 @@ namespace Calretro.Game.Gui.Multiplayer
    public class UIMode : MonoBehaviour
    {
       public AudioSource audioSource;
-      public Single waitArrowTime = .15f;
-      public Single arrowScale = 1.1f;
+      public float waitArrowTime = .15f;
+      public float arrowScale = 1.1f;
       public Color selectedColor = Color.red;
       private LinkedList<UIModeLevels> mode = new LinkedList<UIModeLevels>();
       private List<PropertyControl> keys = new List<PropertyControl>();

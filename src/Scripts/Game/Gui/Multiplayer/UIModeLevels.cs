@@ -21,8 +21,8 @@ namespace Calretro.Game.Gui.Multiplayer
 
       public GameObject[] levels;
 
-      public Single waitArrowTime = .15f;
-      public Single arrowSize = 1.1f;
+      public float waitArrowTime = .15f;
+      public float arrowSize = 1.1f;
       public Color selectedColor = Color.red;
 
       private GameObject arrowLeft;

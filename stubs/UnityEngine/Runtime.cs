@@ -200,20 +200,20 @@ namespace UnityEngine
 		static bool Pressed(string name)
 		{
 			float v;
-			return current.TryGetValue(name, out v) && v != 0f;
+			return name != null && current.TryGetValue(name, out v) && v != 0f;
 		}
 
 		public static bool GetKey(string name) { return Pressed(name); }
 		public static bool GetKey(KeyCode key) { return Pressed(NameOf(key)); }
 		public static bool GetKeyDown(string name) { return Pressed(name) && !previous.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(NameOf(key)); }
-		public static bool GetKeyUp(string name) { return !Pressed(name) && previous.Contains(name); }
+		public static bool GetKeyUp(string name) { return name != null && !Pressed(name) && previous.Contains(name); }
 		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(NameOf(key)); }
 
 		public static float GetAxis(string name)
 		{
 			float v;
-			return current.TryGetValue(name, out v) ? v : 0f;
+			return name != null && current.TryGetValue(name, out v) ? v : 0f;
 		}
 
 		public static string[] GetJoystickNames() { return joystickNames.ToArray(); }

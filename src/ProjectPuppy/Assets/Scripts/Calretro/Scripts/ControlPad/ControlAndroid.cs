@@ -205,7 +205,7 @@ namespace Calretro.Game.ControlPad.Pads
             }
             else if (name.Contains(CONTROL_NAME_AMAZON))
             {
-                return MakeSteel(name, id, dirSH, dirSV, dirPH, dirPV);
+                return MakeAmazon(name, id, dirSH, dirSV, dirPH, dirPV);
             }
 
             return MakeDefault(name, id, dirSH, dirSV, dirPH, dirPV);

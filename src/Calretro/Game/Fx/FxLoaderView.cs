@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Calretro.Game.Fx
+{
+	public static class FxLoaderView
+	{
+		public static string currentLevelName { get { return Application.loadedLevelName; } }
+
+		public static void LoadScene(string name)
+		{
+			Application.LoadLevel(name);
+		}
+	}
+}

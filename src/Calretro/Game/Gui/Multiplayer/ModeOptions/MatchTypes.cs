@@ -1,0 +1,8 @@
+namespace Calretro.Game.Gui.Multiplayer.ModeOptions
+{
+	public enum MatchTypes
+	{
+		death,
+		race,
+	}
+}

@@ -1,0 +1,3 @@
+// Namespaces that the scripts name in using lines without using any of their classes
+// (editor scripts and services that are not part of the game's running code).
+namespace Calretro.Game.Editors { }

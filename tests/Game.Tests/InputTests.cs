@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using Calretro.Game.ControlPad;
+using Calretro.Game.GUI;
+using Calretro.Game.Gui;
+using Calretro.Game.Inputs;
+using Calretro.Game.Inputs.MusicSound;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Calretro.Game.Tests
+{
+	public class InputTests : Scene
+	{
+		[Fact]
+		public void PadsAreFoundInTheirSlotsWithTheirMakersButtons()
+		{
+			var pads = Make("pads", null, typeof(ControlPadManager)).GetComponent<ControlPadManager>();
+			var added = new List<ControlBase>();
+			var removed = new List<ControlBase>();
+			pads.evtNewControl += added.Add;
+			pads.evtRemoveControl += removed.Add;
+
+			Host.SetJoystickNames("NVIDIA Corporation NVIDIA Controller v01.03", "", "Amazon Fire Game Controller", "SteelSeries FREE");
+			Host.Frame();
+			Assert.Equal(3, pads.controllsCount);
+			Assert.Equal(3, added.Count);
+			Assert.Null(pads[1]);
+			Assert.Equal("joystick 1 axis 13", pads[0].nameTriggerLeft);
+			Assert.Equal("joystick 4 axis 12", pads[3].nameTriggerLeft);
+			Assert.Equal("joystick 4 axis 4", pads[3].nameStickRightHorizontal);
+
+			Host.SetInput("joystick 3 button 10", 1);
+			Assert.False(pads[2].isButtonStart);
+			Host.SetInput(KeyCode.Menu, true);
+			Host.SetInput(KeyCode.Escape, true);
+			Assert.True(pads[2].isButtonStart);
+			Assert.True(pads[2].isButtonBack);
+
+			Host.SetJoystickNames("NVIDIA Corporation NVIDIA Controller v01.03", "Generic USB Joystick");
+			Run(0.6f);
+			Assert.Equal(2, pads.controllsCount);
+			Assert.Equal(new[] { added[1], added[2] }, removed);
+			Assert.Equal("joystick 2 button 10", pads[1].nameButtonStart);
+			Assert.Equal("joystick 2 axis 3", pads[1].nameStickRightHorizontal);
+		}
+
+		[Fact]
+		public void TouchButtonShowsOnlyWithoutAPadOrWhenAlwaysShown()
+		{
+			Make("pads", null, typeof(ControlPadManager));
+			var preferency = Make("preferency", null, typeof(Preferency)).GetComponent<Preferency>();
+			var button = Make("jump");
+			button.SetActive(false);
+			var ico = Make("ico", button);
+			button.AddComponent<Image>();
+			button.AddComponent<Button>();
+			button.AddComponent<UIShowHIdeWhenControll>();
+			button.SetActive(true);
+
+			Host.Frame();
+			Assert.True(button.GetComponent<Image>().enabled && button.GetComponent<Button>().enabled && ico.activeSelf);
+			Host.SetJoystickNames("Generic USB Joystick");
+			Run(1.1f);
+			Assert.False(button.GetComponent<Image>().enabled || button.GetComponent<Button>().enabled || ico.activeSelf);
+			preferency.vcontrolAlwayShow = true;
+			Run(1.1f);
+			Assert.True(button.GetComponent<Image>().enabled && ico.activeSelf);
+		}
+
+		static InputCanvas BindingsScreen()
+		{
+			var screen = Make("controls");
+			foreach (var name in new[] { "Input_UP", "Input_DOWN", "Input_LEFT", "Input_RIGHT", "Input_SHOOT", "Input_JUMP", "Input_THROW" })
+			{
+				var binding = Make(name, screen, typeof(UIInputBase));
+				Make("Text", binding, typeof(Text));
+			}
+			return new InputCanvas(screen.transform);
+		}
+
+		[Fact]
+		public void BindingsAreShownEditedAndSaved()
+		{
+			var controls = Make("input", null, typeof(InputControl)).GetComponent<InputControl>();
+			var screen = BindingsScreen();
+
+			screen.Read(controls.joypad);
+			Assert.Equal("joystick 1 button 2", screen.shoot.StringTxt);
+			screen.Read(controls.keyboardFirst);
+			Assert.Equal(KeyCode.UpArrow, screen.up.Txt);
+			Assert.Equal("X", screen.jump.GetComponentInChildren<Text>().text);
+
+			screen.jump.Txt = KeyCode.Space;
+			screen.RewriteValues();
+			Assert.Equal(KeyCode.Space, controls.keyboardFirst.KeyJump);
+			screen.throwGun.Txt = KeyCode.V;
+			screen.SaveToProperty();
+
+			var again = Make("input again", null, typeof(InputControl)).GetComponent<InputControl>();
+			Assert.Equal(KeyCode.Space, again.keyboardFirst.KeyJump);
+			Assert.Equal(KeyCode.V, again.keyboardFirst.KeyThrow);
+			Assert.Equal("joystick 1 button 0", again.joypad.JoyJump);
+			Host.SetInput(KeyCode.Space, true);
+			Assert.True(again.keyboardFirst.IsJump);
+		}
+
+		static Menu MakeMenu(string name)
+		{
+			var go = new GameObject(name, typeof(RectTransform), typeof(Animator), typeof(CanvasGroup), typeof(Menu));
+			return go.GetComponent<Menu>();
+		}
+
+		static Button MakeButton(string name, Menu menu, float y)
+		{
+			var go = Make(name, menu.gameObject, typeof(Button));
+			go.transform.localPosition = new Vector3(0, y, 0);
+			return go.GetComponent<Button>();
+		}
+
+		[Fact]
+		public void KeysMoveTheSelectionPressButtonsAndGoBack()
+		{
+			Make("input", null, typeof(InputControl));
+			var main = MakeMenu("main");
+			var options = MakeMenu("options");
+			var play = MakeButton("play", main, 0);
+			var settings = MakeButton("settings", main, -1);
+			var quit = MakeButton("quit", main, -2);
+			var menus = Make("menus", null, typeof(MenuManager)).GetComponent<MenuManager>();
+			menus.CurrentMenu = main;
+			settings.onClick.AddListener(() => menus.ShowMenu(options));
+			var events = Make("events");
+			events.SetActive(false);
+			events.AddComponent<EventSystem>().firstSelectedGameObject = play.gameObject;
+			events.AddComponent<KeyboardInputMode>().menuManager = menus;
+			events.SetActive(true);
+
+			Host.Frame();
+			Assert.Same(play.gameObject, EventSystem.current.currentSelectedGameObject);
+			Host.SetInput(KeyCode.DownArrow, true);
+			Run(0.5f);
+			Assert.Same(settings.gameObject, EventSystem.current.currentSelectedGameObject);
+			Host.SetInput(KeyCode.DownArrow, false);
+			Host.Frame();
+			Host.SetInput(KeyCode.DownArrow, true);
+			Host.Frame();
+			Host.SetInput(KeyCode.DownArrow, false);
+			Assert.Same(quit.gameObject, EventSystem.current.currentSelectedGameObject);
+			Host.SetInput(KeyCode.UpArrow, true);
+			Host.Frame();
+			Host.SetInput(KeyCode.UpArrow, false);
+
+			Host.SetInput(KeyCode.Return, true);
+			Host.Frame();
+			Host.SetInput(KeyCode.Return, false);
+			Assert.True(options.IsOpen);
+			Assert.False(main.IsOpen);
+
+			EventSystem.current.SetSelectedGameObject(null);
+			var back = MakeButton("back", options, 0);
+			EventSystem.current.SetSelectedGameObject(back.gameObject);
+			Host.SetInput(KeyCode.Escape, true);
+			Host.Frame();
+			Assert.True(main.IsOpen);
+			Assert.False(options.IsOpen);
+			Assert.Same(settings.gameObject, EventSystem.current.currentSelectedGameObject);
+		}
+	}
+}

@@ -287,6 +287,7 @@ namespace UnityEngine
 			{
 				var n = (Component)Activator.CreateInstance(c.GetType(), true);
 				n.gameObject = g;
+				InitSerialized(n);
 				g.components.Add(n);
 				map[c] = n;
 			}
@@ -300,6 +301,32 @@ namespace UnityEngine
 			typeof(GameObject).GetField("_activeSelf", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(g, true);
 		}
 
+		static bool IsSerialized(FieldInfo f)
+		{
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType);
+		}
+
+		/// <summary>As Unity's serializer leaves them: no serialized array, list or serializable class of the game's is null.</summary>
+		internal static void InitSerialized(object o)
+		{
+			for (var t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(IsSerialized))
+				{
+					if (f.GetValue(o) != null) continue;
+					var type = f.FieldType;
+					if (type.IsArray) f.SetValue(o, Array.CreateInstance(type.GetElementType(), 0));
+					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(type));
+					else if (type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
+					{
+						var v = Activator.CreateInstance(type);
+						InitSerialized(v);
+						f.SetValue(o, v);
+					}
+				}
+			}
+		}
+
 		/// <summary>Copies the fields that Unity serializes (public or [SerializeField], not of a delegate), pointing references inside the copied tree at the copies.</summary>
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
@@ -308,8 +335,7 @@ namespace UnityEngine
 				if (t == typeof(MonoBehaviour)) continue;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType);
-					if (serialized || t.Assembly == typeof(Object).Assembly) f.SetValue(to, CopyValue(f.GetValue(from), map));
+					if (IsSerialized(f) || t.Assembly == typeof(Object).Assembly && !f.IsInitOnly) f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			}
 		}

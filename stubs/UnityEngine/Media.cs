@@ -55,6 +55,36 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
+	public class LineRenderer : Renderer
+	{
+		Vector3[] positions = new Vector3[2];
+
+		public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
+		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+		public Vector3 GetPosition(int index) { return positions[index]; }
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+	}
+
+	/// <summary>Assets of the game's Resources folders: text shipped in an assembly as a resource named "Resources/&lt;path&gt;.&lt;ext&gt;".</summary>
+	public static class Resources
+	{
+		public static T Load<T>(string path) where T : Object
+		{
+			foreach (var assembly in System.AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+			{
+				var name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.StartsWith("Resources/" + path + "."));
+				if (name == null) continue;
+				using (var reader = new System.IO.StreamReader(assembly.GetManifestResourceStream(name)))
+					return new TextAsset { name = path, text = reader.ReadToEnd() } as T;
+			}
+			return null;
+		}
+	}
+
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];

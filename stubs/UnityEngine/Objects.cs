@@ -83,6 +83,7 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
+			Host.InitSerialized(c);
 			components.Add(c);
 			if (activeInHierarchy) Host.Wake(c);
 			return c;
@@ -144,6 +145,17 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			gameObject.SendMessage(methodName, value, options);
+		}
+
+		/// <summary>Sends the message to this object and to each of its parents.</summary>
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool received = false;
+			for (var t = transform; t != null; t = t.parent)
+				foreach (var b in t.gameObject.components.OfType<MonoBehaviour>().ToList())
+					received |= Host.Send(b, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError(string.Format("SendMessageUpwards {0} has no receiver!", methodName));
 		}
 
 		static void Collect<T>(Transform t, bool includeInactive, List<T> found)

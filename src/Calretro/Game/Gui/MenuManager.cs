@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Calretro.Game.Fx;
 using Calretro.Game.Singleton;
 
 namespace Calretro.Game.Gui
@@ -52,6 +53,11 @@ namespace Calretro.Game.Gui
 			{
 				EventSystem.current.SetSelectedGameObject(lastButton);
 			}
+		}
+
+		public void LoadScene(string name)
+		{
+			FxLoaderView.LoadScene(name);
 		}
 
 		public void SelectedButton(GameObject button)

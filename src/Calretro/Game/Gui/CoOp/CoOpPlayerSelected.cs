@@ -1,0 +1,17 @@
+using UnityEngine;
+using Calretro.Game.ContainerMulti;
+
+namespace Calretro.Game.Gui.CoOp
+{
+	/// <summary>A player's slot on the co-op screen: ready once its player has a character.</summary>
+	public class CoOpPlayerSelected : MonoBehaviour
+	{
+		public Container container { get; private set; }
+		public bool isReady { get { return container != null; } }
+
+		public void OnSelected(Container chosen)
+		{
+			container = chosen;
+		}
+	}
+}

@@ -1,0 +1,56 @@
+using System.Collections;
+using UnityEngine;
+
+namespace Calretro.Game.Guns
+{
+	/// <summary>
+	/// The picture of one side of a gun: shown or not, its muzzle flash (child "fire") and its laser beam (a LineRenderer).
+	/// </summary>
+	public class GunSprite : MonoBehaviour
+	{
+		public float fireTime = 0.05f;
+
+		public bool Visible
+		{
+			get { return gameObject.activeSelf; }
+			set { gameObject.SetActive(value); }
+		}
+
+		GameObject fire { get { Transform t = transform.FindChild("fire"); return t != null ? t.gameObject : null; } }
+		LineRenderer laser { get { return GetComponentInChildren<LineRenderer>(true); } }
+
+		public void OnSwich()
+		{
+			if (fire != null)
+			{
+				StartCoroutine(ShowFire());
+			}
+		}
+
+		IEnumerator ShowFire()
+		{
+			fire.SetActive(true);
+			yield return new WaitForSeconds(fireTime);
+			fire.SetActive(false);
+		}
+
+		public void OnDrawLaser(Vector3 start, Vector3 end)
+		{
+			LineRenderer l = laser;
+			if (l != null)
+			{
+				l.enabled = true;
+				l.SetPosition(0, start);
+				l.SetPosition(1, end);
+			}
+		}
+
+		public void OnHideLaser()
+		{
+			if (laser != null)
+			{
+				laser.enabled = false;
+			}
+		}
+	}
+}

@@ -1,6 +1,7 @@
 using Calretro.Game.Anim;
 using Calretro.Game.Gui;
 using Calretro.Game.Guns;
+using Calretro.Game.Units.Enemys;
 using Calretro.Game.Inputs;
 using Calretro.Game.Units.Player;
 using Calretro.Game.Units.Player.Climb;
@@ -70,7 +71,7 @@ namespace Calretro.Game.Tests
 				var part = Make(side, gun);
 				part.transform.localPosition = new Vector3(side == "left" ? -0.5f : 0.5f, 0, 0);
 				part.transform.localRotation = side == "left" ? Quaternion.Euler(0, 0, 180) : Quaternion.identity;
-				Make("sprite_gun", part, typeof(GunSprite));
+				Make("sprite_gun", part, typeof(SpriteRenderer), typeof(GunSprite));
 				Make("point_shoot", part);
 				Make("point_out", part);
 				part.AddComponent<GunDirectionPart>();
@@ -177,6 +178,30 @@ namespace Calretro.Game.Tests
 			guy.AddComponent<Guy>().feet = new Feet(new Vector2(-0.1f, -0.5f), new Vector2(0.1f, -0.5f), 0.05f);
 			guy.SetActive(true);
 			return guy.GetComponent<Guy>();
+		}
+
+		/// <summary>An enemy laser as its prefab holds it: two sides with a beam, the fx, and the gun.</summary>
+		protected static GunEnemyLaser Laser(string name, GameObject parent, Vector3 position)
+		{
+			var l = Make(name, parent);
+			l.SetActive(false);
+			l.transform.position = position;
+			foreach (var side in new[] { "left", "right" })
+			{
+				var part = Make(side, l);
+				var sprite = Make("sprite_gun", part, typeof(SpriteRenderer), typeof(GunSprite));
+				Make("beam", sprite, typeof(LineRenderer));
+				Make("point_shoot", part);
+				Make("point_out", part);
+				part.AddComponent<GunLaserDirectionPart>();
+			}
+			foreach (var fx in new[] { "fxStart", "fxStop", "fxEnd" }) Make(fx, l);
+			var laser = l.AddComponent<GunEnemyLaser>();
+			laser.layers = new[] { "Enemy" };
+			laser.distanceRay = 10;
+			laser.repeatTime = 0.5f;
+			l.SetActive(true);
+			return laser;
 		}
 
 		protected static GameObject Ground(string name, Vector2 position, Vector2 size)

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace Calretro.Game.Guns
 {
 	/// <summary>
-	/// The picture of one side of a gun: shown or not, its muzzle flash (child "fire") and its laser beam (a LineRenderer).
+	/// The picture of one side of a gun (its SpriteRenderer): shown or not, its muzzle flash (child "fire")
+	/// and its laser beam (a LineRenderer).
 	/// </summary>
 	public class GunSprite : MonoBehaviour
 	{
@@ -12,8 +13,8 @@ namespace Calretro.Game.Guns
 
 		public bool Visible
 		{
-			get { return gameObject.activeSelf; }
-			set { gameObject.SetActive(value); }
+			get { return GetComponent<SpriteRenderer>().enabled; }
+			set { GetComponent<SpriteRenderer>().enabled = value; }
 		}
 
 		GameObject fire { get { Transform t = transform.FindChild("fire"); return t != null ? t.gameObject : null; } }

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Calretro.Game.Hit;
 using Calretro.Game.Unit;
+using Calretro.Game.Units.Player;
 
 namespace Calretro.Game.Units.Enemys
 {
@@ -32,6 +33,21 @@ namespace Calretro.Game.Units.Enemys
 			Vector3 scale = explo.localScale;
 			scale.x = Mathf.Abs(scale.x) * (hit.hit != null && hit.hit.Speed.x < 0 ? -1 : 1);
 			explo.localScale = scale;
+		}
+
+		/// <summary>A living guy inside the area (offset from the unit, of size), or null.</summary>
+		protected Transform GuyInArea(Vector2 offset, Vector2 size)
+		{
+			Vector2 center = (Vector2)transform.position + offset;
+			foreach (Collider2D c in Physics2D.OverlapAreaAll(center - size * 0.5f, center + size * 0.5f, LayersManager.LAYER_MASK_PLAYER))
+			{
+				Guy guy = c.GetComponent<Guy>();
+				if (guy != null && !guy.isDie)
+				{
+					return guy.transform;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>Dies at once, as when something falls on it.</summary>

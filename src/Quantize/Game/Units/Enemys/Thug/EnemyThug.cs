@@ -13,7 +13,7 @@ namespace Calretro.Game.Units.Enemys.Thug
 		public JumpEye mgJumpEye { get; private set; }
 		private EnemySoundFX soundFx;
 
-		public bool isCanJump {
+		public override bool isCanJump {
 			get { return mgJumpEye.isCanJump; } 
 		}
 
@@ -72,7 +72,7 @@ namespace Calretro.Game.Units.Enemys.Thug
 			}
 		}
 
-		public virtual void JumpOverObstacle ()
+		public override void JumpOverObstacle ()
 		{
 			if (IsGrounded) {
 				jumpVelocity = new Vector2 (0, 1) * jumpVerticalSpeed;

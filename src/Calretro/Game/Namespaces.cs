@@ -4,3 +4,7 @@ namespace Calretro.Game.Editors { }
 namespace Calretro.Game.Units.Property { }
 namespace Calretro.Game.SaveLoadGame { }
 namespace Calretro.Game.Bullets.Helper { }
+namespace Calretro.Game.Curtain { }
+namespace Calretro.Game.Network { }
+namespace Calretro.Game.Service { }
+namespace Calretro.Game.Lib.Synchronize { }

@@ -120,7 +120,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public float volume = 1f;
 		public bool loop;
 		public bool isPlaying { get; private set; }
 
@@ -131,7 +130,6 @@ namespace UnityEngine
 
 	public class CanvasGroup : Component
 	{
-		public float alpha = 1f;
 		public bool interactable = true;
 		public bool blocksRaycasts = true;
 	}

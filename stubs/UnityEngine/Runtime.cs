@@ -116,14 +116,11 @@ namespace UnityEngine
 			object v;
 			return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Debug
 	{
-		public static void Log(object message) { Application.Log(message + "", LogType.Log); }
 		public static void LogWarning(object message) { Application.Log(message + "", LogType.Warning); }
 		public static void LogError(object message) { Application.Log(message + "", LogType.Error); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
@@ -234,7 +231,6 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
 		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(layers, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Length ? layers[layer] : ""; }
 
 		public static int GetMask(params string[] layerNames)
 		{

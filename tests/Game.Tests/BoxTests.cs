@@ -59,11 +59,7 @@ namespace Calretro.Game.Tests
 			Ground("floor", new Vector2(0, -1), new Vector2(20, 1));
 			var guy = MakeGuy(Vector3.zero);
 			var onGuy = MakeBox("on guy", new Vector3(0, 3, 0), true);
-			var enemy = Make("enemy");
-			enemy.layer = LayerMask.NameToLayer("Enemy");
-			enemy.transform.position = new Vector3(5, 0, 0);
-			enemy.AddComponent<BoxCollider2D>();
-			var unit = enemy.AddComponent<EnemyStatic>();
+			var unit = Dummy(new Vector3(5, 0, 0));
 			var onEnemy = MakeBox("on enemy", new Vector3(5, 3, 0), true);
 			Run(2f);
 			Assert.True(guy.isDie);

@@ -174,13 +174,7 @@ namespace Calretro.Game.Tests
 		{
 			var laser = Laser("laser", null, Vector3.zero);
 			laser.alwaysShoot = true;
-			var target = Make("target");
-			target.layer = LayerMask.NameToLayer("Enemy");
-			target.transform.position = new Vector3(4, 0, 0);
-			target.AddComponent<BoxCollider2D>();
-			var unit = target.AddComponent<EnemyStatic>();
-			unit.energy = 10;
-			unit.OnEnable();
+			var unit = Dummy(new Vector3(4, 0, 0), 10);
 			Run(1.1f);
 			var beam = laser.transform.Find("right/sprite_gun/beam").GetComponent<LineRenderer>();
 			Assert.True(beam.enabled);

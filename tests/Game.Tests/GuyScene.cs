@@ -204,6 +204,20 @@ namespace Calretro.Game.Tests
 			return laser;
 		}
 
+		/// <summary>A standing enemy unit with a collider of size (1, 1 by default).</summary>
+		protected static EnemyStatic Dummy(Vector3 position, float energy = 1f, float height = 1f)
+		{
+			var e = Make("enemy");
+			e.SetActive(false);
+			e.layer = LayerMask.NameToLayer("Enemy");
+			e.transform.position = position;
+			e.AddComponent<BoxCollider2D>().size = new Vector2(1, height);
+			var unit = e.AddComponent<EnemyStatic>();
+			unit.energy = energy;
+			e.SetActive(true);
+			return unit;
+		}
+
 		protected static GameObject Ground(string name, Vector2 position, Vector2 size)
 		{
 			var g = Make(name);

@@ -132,15 +132,8 @@ namespace Calretro.Game.Tests
 			Make("unlock", null, typeof(UnlockKnifeAndGrenade)).GetComponent<UnlockKnifeAndGrenade>().type = MatchTypes.death;
 			Ground("floor", new Vector2(0, -1), new Vector2(10, 1));
 			var guy = MakeGuy(Vector3.zero);
-			EnemyStatic front = null, behind = null;
-			foreach (var x in new[] { 0.6f, -0.6f })
-			{
-				var e = Make("enemy");
-				e.layer = LayerMask.NameToLayer("Enemy");
-				e.transform.position = new Vector3(x, 0, 0);
-				e.AddComponent<BoxCollider2D>();
-				if (x > 0) front = e.AddComponent<EnemyStatic>(); else behind = e.AddComponent<EnemyStatic>();
-			}
+			var front = Dummy(new Vector3(0.6f, 0, 0));
+			var behind = Dummy(new Vector3(-0.6f, 0, 0));
 			Host.Frame();
 			Press(KeyCode.Z);
 			Run(0.1f);

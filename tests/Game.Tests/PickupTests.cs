@@ -185,11 +185,7 @@ namespace Calretro.Game.Tests
 
 			for (int i = 0; i < 2; i++)
 			{
-				var enemy = Make("enemy " + i);
-				enemy.layer = LayerMask.NameToLayer("Enemy");
-				enemy.transform.position = new Vector3(0, 2.2f, 0);
-				enemy.AddComponent<BoxCollider2D>().size = new Vector2(1, 0.4f);
-				var unit = enemy.AddComponent<EnemyStatic>();
+				var unit = Dummy(new Vector3(0, 2.2f, 0), 1, 0.4f);
 				guy.body.velocity = new Vector2(0, -5);
 				Host.Frame();
 				Assert.False(unit.IsEnergy);

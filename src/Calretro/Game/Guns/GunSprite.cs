@@ -17,8 +17,15 @@ namespace Calretro.Game.Guns
 			set { GetComponent<SpriteRenderer>().enabled = value; }
 		}
 
-		GameObject fire { get { Transform t = transform.FindChild("fire"); return t != null ? t.gameObject : null; } }
-		LineRenderer laser { get { return GetComponentInChildren<LineRenderer>(true); } }
+		GameObject fire;
+		LineRenderer laser;
+
+		public void Awake()
+		{
+			Transform t = transform.FindChild("fire");
+			fire = t != null ? t.gameObject : null;
+			laser = GetComponentInChildren<LineRenderer>(true);
+		}
 
 		public void OnSwich()
 		{
@@ -37,12 +44,11 @@ namespace Calretro.Game.Guns
 
 		public void OnDrawLaser(Vector3 start, Vector3 end)
 		{
-			LineRenderer l = laser;
-			if (l != null)
+			if (laser != null)
 			{
-				l.enabled = true;
-				l.SetPosition(0, start);
-				l.SetPosition(1, end);
+				laser.enabled = true;
+				laser.SetPosition(0, start);
+				laser.SetPosition(1, end);
 			}
 		}
 

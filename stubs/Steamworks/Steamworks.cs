@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Steamworks.NET's SteamManager script: Steam runs while one is in the scene; it pumps the callbacks each frame.</summary>
+/// <summary>Steamworks.NET's SteamManager script: the first one is kept across level loads and Steam runs while it lives; it pumps the callbacks each frame.</summary>
 public class SteamManager : MonoBehaviour
 {
 	static SteamManager instance;
@@ -13,11 +13,23 @@ public class SteamManager : MonoBehaviour
 
 	public void Awake()
 	{
+		if (instance != null)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		DontDestroyOnLoad(gameObject);
 		if (Steamworks.SteamAPI.Init()) instance = this;
 	}
 
 	public void Update() { Steamworks.SteamAPI.RunCallbacks(); }
-	public void OnDestroy() { Steamworks.SteamAPI.Shutdown(); }
+
+	public void OnDestroy()
+	{
+		if (instance != this) return;
+		instance = null;
+		Steamworks.SteamAPI.Shutdown();
+	}
 }
 
 namespace Steamworks
@@ -47,7 +59,7 @@ namespace Steamworks
 		internal static readonly Queue<Action> pending = new Queue<Action>();
 		internal static event Action shutdown;
 
-		/// <summary>Starts a session with the client: nothing got, nothing pending, no one listening.</summary>
+		/// <summary>Starts a session with the client: nothing pending, no one listening.</summary>
 		public static bool Init()
 		{
 			Shutdown();
@@ -97,12 +109,10 @@ namespace Steamworks
 		public static string GetPersonaName() { return "Player"; }
 	}
 
-	/// <summary>This app's achievements: every one the game names exists, none got until set.</summary>
+	/// <summary>This app's achievements, kept by the client: every one the game names exists, none got until set, got until cleared.</summary>
 	public static class SteamUserStats
 	{
 		static readonly HashSet<string> achieved = new HashSet<string>();
-
-		static SteamUserStats() { SteamAPI.shutdown += achieved.Clear; }
 
 		public static bool RequestCurrentStats()
 		{

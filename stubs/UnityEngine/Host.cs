@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the host's part, the player loop that Unity itself runs.
-// Public calls for the program that hosts the game (the tests, examples/Play): Frame, SetInput, SetJoystickNames, Clear.
+// Public calls for the program that hosts the game (the tests, examples/Play): Frame, SetInput, SetJoystickNames, SetLevel, Clear.
 // Internally it keeps the scene, sends the messages found by name, runs coroutines, destroys objects and loads levels.
 using System;
 using System.Collections;
@@ -16,6 +16,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<float, Object>> destroys = new List<KeyValuePair<float, Object>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<string, Action> levels = new Dictionary<string, Action>();
 		internal static string pendingLevel;
 
 		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, then the due destroys and level loads.</summary>
@@ -49,6 +50,9 @@ namespace UnityEngine
 		/// <summary>Sets what Input.GetJoystickNames answers: the connected pads.</summary>
 		public static void SetJoystickNames(params string[] names) { Input.joystickNames = names; }
 
+		/// <summary>Says what the named level holds, as its scene would: build makes its objects when it loads, before OnLevelWasLoaded.</summary>
+		public static void SetLevel(string name, Action build) { levels[name] = build; }
+
 		/// <summary>Destroys every object, and resets time, input, preferences and the loaded level.</summary>
 		public static void Clear()
 		{
@@ -57,6 +61,7 @@ namespace UnityEngine
 			keep.Clear();
 			coroutines.Clear();
 			destroys.Clear();
+			levels.Clear();
 			pendingLevel = null;
 			Application.loadedLevelName = "";
 			Time.Reset();
@@ -419,6 +424,8 @@ namespace UnityEngine
 			pendingLevel = null;
 			foreach (var g in Live().Where(g => g.transform.parent == null && !keep.Contains(g)).ToList()) DestroyNow(g);
 			Application.loadedLevelName = level;
+			Action build;
+			if (levels.TryGetValue(level, out build)) build();
 			foreach (var b in Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
 				if (!b.destroyed) Send(b, "OnLevelWasLoaded", 0);
 		}

@@ -102,7 +102,10 @@ namespace UnityEngine
 		public float angularVelocity;
 
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-		public float rotation { get { return transform.rotation.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
+		float angle;
+
+		/// <summary>The body's angle in degrees, not wrapped: the transform's angle nearest to the one last set.</summary>
+		public float rotation { get { return angle + Mathf.Repeat(transform.rotation.eulerAngles.z - angle + 180f, 360f) - 180f; } set { angle = value; transform.rotation = Quaternion.Euler(0, 0, value); } }
 
 		public void WakeUp() { }
 	}

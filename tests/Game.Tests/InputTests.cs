@@ -136,6 +136,7 @@ namespace Calretro.Game.Tests
 			events.AddComponent<EventSystem>().firstSelectedGameObject = play.gameObject;
 			events.AddComponent<KeyboardInputMode>().menuManager = menus;
 			events.SetActive(true);
+			main.GetComponent<Animator>().Play("Open");
 
 			Host.Frame();
 			Assert.Same(play.gameObject, EventSystem.current.currentSelectedGameObject);
@@ -158,11 +159,22 @@ namespace Calretro.Game.Tests
 			Assert.True(options.IsOpen);
 			Assert.False(main.IsOpen);
 
-			EventSystem.current.SetSelectedGameObject(null);
+			main.GetComponent<Animator>().Play("Closed");
+			options.GetComponent<Animator>().Play("Open");
+			Host.Frame();
+			Host.SetInput(KeyCode.Return, true);
+			Host.Frame();
+			Host.SetInput(KeyCode.Return, false);
 			var back = MakeButton("back", options, 0);
+			back.transform.localPosition = new Vector3(1, -1, 0);
 			EventSystem.current.SetSelectedGameObject(back.gameObject);
+			Host.SetInput(KeyCode.LeftArrow, true);
+			Host.Frame();
+			Host.SetInput(KeyCode.LeftArrow, false);
+			Assert.Same(back.gameObject, EventSystem.current.currentSelectedGameObject);
 			Host.SetInput(KeyCode.Escape, true);
 			Host.Frame();
+			Assert.Same(main, menus.CurrentMenu);
 			Assert.True(main.IsOpen);
 			Assert.False(options.IsOpen);
 			Assert.Same(settings.gameObject, EventSystem.current.currentSelectedGameObject);

@@ -68,7 +68,7 @@ namespace Calretro.Game.Tests
 		}
 
 		[Fact]
-		public void FloaterWandersInsideItsArea()
+		public void FloaterWandersInsideItsAreaWithinItsTilt()
 		{
 			var go = Make("floater");
 			go.SetActive(false);
@@ -84,12 +84,16 @@ namespace Calretro.Game.Tests
 			go.SetActive(true);
 
 			var seen = new List<Vector2>();
+			var tilts = new List<float>();
 			for (int i = 0; i < 1500; i++)
 			{
 				Host.Frame();
 				seen.Add(go.transform.position);
+				float z = go.transform.rotation.eulerAngles.z;
+				tilts.Add(z > 180 ? z - 360 : z);
 			}
 			Assert.All(seen, p => Assert.True(p.x > 7 && p.x < 13 && p.y > 8 && p.y < 12, p.ToString()));
+			Assert.All(tilts, t => Assert.InRange(t, -move.angleMoveMax, move.angleMoveMax));
 			Assert.True(seen.Max(p => p.x) - seen.Min(p => p.x) > 2);
 		}
 

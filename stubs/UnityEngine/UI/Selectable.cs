@@ -23,6 +23,17 @@ namespace UnityEngine.UI
 	{
 		public bool interactable = true;
 
+		/// <summary>Its own interactable, and no CanvasGroup above it with interactable off.</summary>
+		public bool IsInteractable()
+		{
+			for (var t = transform; t != null; t = t.parent)
+			{
+				var group = t.GetComponent<CanvasGroup>();
+				if (group != null && !group.interactable) return false;
+			}
+			return interactable;
+		}
+
 		/// <summary>Moves the selection to the nearest interactable selectable in the event's direction.</summary>
 		public virtual void OnMove(AxisEventData eventData)
 		{
@@ -30,7 +41,7 @@ namespace UnityEngine.UI
 				: eventData.moveDir == MoveDirection.Up ? Vector2.up : eventData.moveDir == MoveDirection.Down ? Vector2.down : Vector2.zero;
 			Selectable best = null;
 			float bestScore = 0f;
-			foreach (var s in Object.FindObjectsOfType<Selectable>().Where(s => s != this && s.interactable && s.isActiveAndEnabled))
+			foreach (var s in Object.FindObjectsOfType<Selectable>().Where(s => s != this && s.IsInteractable() && s.isActiveAndEnabled))
 			{
 				Vector2 to = s.transform.position - transform.position;
 				float dot = Vector2.Dot(dir, to.normalized);
@@ -56,7 +67,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnSubmit(BaseEventData eventData)
 		{
-			if (isActiveAndEnabled && interactable) onClick.Invoke();
+			if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
 		}
 	}
 }

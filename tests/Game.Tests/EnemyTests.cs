@@ -69,6 +69,23 @@ namespace Calretro.Game.Tests
 		}
 
 		[Fact]
+		public void WalkingShooterShotFromBehindTurnsToTheGuy()
+		{
+			var shooter = Enemy("shooter", Vector3.zero, Clip("idle"), Clip("walk"), Clip("fall")).AddComponent<EnemyWalkShoot>();
+			shooter.energy = 100;
+			shooter.gameObject.SetActive(true);
+			var guy = MakeGuy(new Vector3(-6, 0, 0));
+			var uzi = Gun(guy, "guns 1", "uzi_gun").GetComponent<Gun>();
+			uzi.bullet = Prefab("bullet", "Untagged", typeof(NormalBullet));
+			uzi.bullet.GetComponent<NormalBullet>().layers = new[] { "Enemy" };
+			guy.mgGuns.ActiveGunNameA = "uzi_gun";
+			Host.Frame();
+			Press(KeyCode.Z);
+			Run(1f);
+			Assert.True(shooter.Direction.x < 0);
+		}
+
+		[Fact]
 		public void WatcherAttacksWhileTheGuyIsInItsArea()
 		{
 			var e = Enemy("watcher", Vector3.zero, Clip("idle"), Clip("attack"));

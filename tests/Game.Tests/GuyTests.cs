@@ -161,6 +161,25 @@ namespace Calretro.Game.Tests
 		}
 
 		[Fact]
+		public void GuyBroughtBackCanSelfDestructAgain()
+		{
+			Ground("floor", new Vector2(0, -1), new Vector2(10, 1));
+			var guy = MakeGuy(Vector3.zero);
+			Host.Frame();
+			Press(KeyCode.DownArrow);
+			Run(2.5f);
+			Assert.True(guy.isDie);
+			Press(KeyCode.DownArrow, false);
+			Calretro.Game.Gui.GUIManager.instance.GuyFindToResurrect(Vector3.zero);
+			Run(0.1f);
+			Assert.False(guy.isDie);
+			Assert.False(guy.transform.Find("suicide/views/used").gameObject.activeSelf);
+			Press(KeyCode.DownArrow);
+			Run(2.5f);
+			Assert.True(guy.isDie);
+		}
+
+		[Fact]
 		public void DeadPartnerIsBroughtBackByHoldingDownWithTheCloner()
 		{
 			Ground("floor", new Vector2(0, -1), new Vector2(20, 1));

@@ -178,10 +178,11 @@ namespace Calretro.Game.Units.Player
 
 
 
-			while(true) 
+			while(guy.isDie) 
 			{
 				yield return true;
 			}
+			state.SetState(StIdle);
 
 
 		}

@@ -63,6 +63,15 @@ namespace Calretro.Game.Units.Enemys
 		//******************************************************************
 		// IMPLEMENTATION
 		//******************************************************************
+		public override void OnHit (HitMessage hit)
+		{
+			base.OnHit (hit);
+			if (IsEnergy) {
+				state.SetMarkerBool ("on hit", true);
+				state.SetStorage ("on hit", hit);
+			}
+		}
+
 		protected void CleanStorageAndMarker ()
 		{
 			state.CleanUnitInStorage ("on hit");

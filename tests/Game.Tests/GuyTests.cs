@@ -146,7 +146,7 @@ namespace Calretro.Game.Tests
 		}
 
 		[Fact]
-		public void SelfDestructKillsTheIdleGuyHoldingDown()
+		public void SelfDestructKillsTheIdleGuyHoldingDown_AgainOnceBroughtBack()
 		{
 			Ground("floor", new Vector2(0, -1), new Vector2(10, 1));
 			var guy = MakeGuy(Vector3.zero);
@@ -158,22 +158,12 @@ namespace Calretro.Game.Tests
 			Assert.False(guy.isDie);
 			Run(1.5f);
 			Assert.True(guy.isDie);
-		}
 
-		[Fact]
-		public void GuyBroughtBackCanSelfDestructAgain()
-		{
-			Ground("floor", new Vector2(0, -1), new Vector2(10, 1));
-			var guy = MakeGuy(Vector3.zero);
-			Host.Frame();
-			Press(KeyCode.DownArrow);
-			Run(2.5f);
-			Assert.True(guy.isDie);
 			Press(KeyCode.DownArrow, false);
 			Calretro.Game.Gui.GUIManager.instance.GuyFindToResurrect(Vector3.zero);
 			Run(0.1f);
 			Assert.False(guy.isDie);
-			Assert.False(guy.transform.Find("suicide/views/used").gameObject.activeSelf);
+			Assert.False(used.activeSelf);
 			Press(KeyCode.DownArrow);
 			Run(2.5f);
 			Assert.True(guy.isDie);

@@ -69,41 +69,55 @@ namespace Calretro.Game.Tests
 			Assert.True(button.GetComponent<Image>().enabled && ico.activeSelf);
 		}
 
-		static InputCanvas BindingsScreen()
+		static GameObject BindingsCanvas(GameObject screen, string name, params string[] bindings)
 		{
-			var screen = Make("controls");
-			foreach (var name in new[] { "Input_UP", "Input_DOWN", "Input_LEFT", "Input_RIGHT", "Input_SHOOT", "Input_JUMP", "Input_THROW" })
+			var canvas = Make(name, screen);
+			foreach (var b in bindings)
 			{
-				var binding = Make(name, screen, typeof(UIInputBase));
+				var binding = Make(b, canvas, typeof(Button), typeof(UIInputBase));
 				Make("Text", binding, typeof(Text));
+				binding.GetComponent<Button>().onClick.AddListener(binding.GetComponent<UIInputBase>().OnClick);
 			}
-			return new InputCanvas(screen.transform);
+			return canvas;
+		}
+
+		static string Submit(GameObject canvas, string binding, string press)
+		{
+			EventSystem.current.SetSelectedGameObject(canvas.transform.FindChild(binding).gameObject);
+			Host.SetInput(KeyCode.Return, true);
+			Host.Frame();
+			Host.SetInput(press, 1);
+			Host.Frame();
+			Host.SetInput(KeyCode.Return, false);
+			Host.Frame();
+			return canvas.transform.FindChild(binding).GetComponentInChildren<Text>().text;
 		}
 
 		[Fact]
-		public void BindingsAreShownEditedAndSaved()
+		public void BindingsTakeTheNextPressAndAreSaved()
 		{
-			var controls = Make("input", null, typeof(InputControl)).GetComponent<InputControl>();
-			var screen = BindingsScreen();
+			Make("input", null, typeof(InputControl));
+			var screen = Make("controls");
+			var keyboard = BindingsCanvas(screen, "Keyboard", "Input_UP", "Input_DOWN", "Input_LEFT", "Input_RIGHT", "Input_SHOOT", "Input_JUMP", "Input_THROW");
+			var joypad = BindingsCanvas(screen, "Joypad", "Input_SHOOT", "Input_JUMP", "Input_THROW");
+			var controls = screen.AddComponent<ButtonsControlCenter>();
+			Make("events", null, typeof(EventSystem), typeof(KeyboardInputMode));
+			Host.Frame();
+			controls.Save();
+			Assert.Equal("", PlayerPrefs.GetString(InputControl.DATA_PATH));
 
-			screen.Read(controls.joypad);
-			Assert.Equal("joystick 1 button 2", screen.shoot.StringTxt);
-			screen.Read(controls.keyboardFirst);
-			Assert.Equal(KeyCode.UpArrow, screen.up.Txt);
-			Assert.Equal("X", screen.jump.GetComponentInChildren<Text>().text);
-
-			screen.jump.Txt = KeyCode.Space;
-			screen.RewriteValues();
-			Assert.Equal(KeyCode.Space, controls.keyboardFirst.KeyJump);
-			screen.throwGun.Txt = KeyCode.V;
-			screen.SaveToProperty();
-
+			controls.ShowKeyboard1();
+			Assert.Equal("Space", Submit(keyboard, "Input_JUMP", "space"));
+			controls.Save();
 			var again = Make("input again", null, typeof(InputControl)).GetComponent<InputControl>();
 			Assert.Equal(KeyCode.Space, again.keyboardFirst.KeyJump);
-			Assert.Equal(KeyCode.V, again.keyboardFirst.KeyThrow);
-			Assert.Equal("joystick 1 button 0", again.joypad.JoyJump);
-			Host.SetInput(KeyCode.Space, true);
 			Assert.True(again.keyboardFirst.IsJump);
+
+			controls.ShowJoypad();
+			Assert.False(keyboard.activeSelf);
+			Assert.Equal("joystick 1 button 3", Submit(joypad, "Input_SHOOT", "joystick 1 button 3"));
+			controls.Save();
+			Assert.Equal("joystick 1 button 3", Make("input 3", null, typeof(InputControl)).GetComponent<InputControl>().joypad.JoyFire);
 		}
 
 		static Menu MakeMenu(string name)

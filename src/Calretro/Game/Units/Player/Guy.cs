@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 using Calretro.Game.Anim;
 using Calretro.Game.ContainerMulti;
+using Calretro.Game.Gui.MultiScene;
 using Calretro.Game.Hit;
 using Calretro.Game.Inputs;
 using Calretro.Game.Singleton;
@@ -49,7 +50,7 @@ namespace Calretro.Game.Units.Player
 		public bool isDie { get; private set; }
 		public bool isBlinking { get; private set; }
 		public bool isTryResurrectSomeone { get; set; }
-		/// <summary>the last guy who hit him</summary>
+		/// <summary>the guy who hit him last, null when the last hit was no guy's: who killed him</summary>
 		public Guy lastAttacker { get; private set; }
 
 		public bool IsClimb { get { return climb != null && climb.IsClimb; } }
@@ -188,6 +189,8 @@ namespace Calretro.Game.Units.Player
 				mgHelmet.IsActive = false;
 				return;
 			}
+			Guy attacker = hit.ParentSender != null ? hit.ParentSender.transform.GetComponentInParent<Guy>() : null;
+			lastAttacker = attacker != this ? attacker : null;
 			base.OnHit(hit);
 		}
 
@@ -195,6 +198,7 @@ namespace Calretro.Game.Units.Player
 		{
 			if (!isDie && !isBlinking)
 			{
+				lastAttacker = null;
 				base.OnInstancKill(hit);
 			}
 		}
@@ -241,10 +245,14 @@ namespace Calretro.Game.Units.Player
 			states.SetMarkerBool("shop exit", true);
 		}
 
-		/// <summary>He dies where he is: he stays, dead, until he comes back.</summary>
+		/// <summary>He dies where he is: he stays, dead, until he comes back. In a match, the referee counts it.</summary>
 		public override void DestroyMe()
 		{
 			isDie = true;
+			if (mgMultiContainer != null && GUIMPManager.instance != null)
+			{
+				GUIMPManager.instance.OnGuyDie(this);
+			}
 		}
 
 		public override void OnResurrection()

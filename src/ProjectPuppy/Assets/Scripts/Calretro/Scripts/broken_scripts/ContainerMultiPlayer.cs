@@ -73,6 +73,15 @@ namespace Calretro.Game.ContainerMulti
             return multiLevelName;
         }
 
+        public bool IsPlayer(int number)
+        {
+            foreach (Container c in players)
+            {
+                if (c.playerNumber == number) return true;
+            }
+            return false;
+        }
+
         public void Add(LinkedList<UIPlayerChoose> playersChoosen)
         {
             foreach (UIPlayerChoose pc in playersChoosen)

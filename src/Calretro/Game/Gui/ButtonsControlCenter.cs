@@ -21,7 +21,7 @@ namespace Calretro.Game.Gui
 		{
 			keyboard = new InputCanvas(transform.FindChild(KEYBOARD));
 			joypad = new InputCanvas(transform.FindChild(JOYPAD));
-			shown = keyboard;
+			ShowKeyboard1();
 		}
 
 		#region Buttons actions
@@ -40,7 +40,7 @@ namespace Calretro.Game.Gui
 			Show(joypad, SingleDontDestroy<InputControl>.instance.joypad);
 		}
 
-		/// <summary>Saves the shown layout; nothing before one is shown.</summary>
+		/// <summary>Saves the shown layout.</summary>
 		public void Save()
 		{
 			shown.SaveToProperty();

@@ -56,6 +56,9 @@ namespace Calretro.Game.Gui
 			yield return null;
 			while (!TakePress())
 				yield return null;
+			// held until the key taken is let go
+			while (Canvas.pControl.Type == Inputs.PropertyControl.ControlType.joy ? Input.GetKey(StringTxt) : Input.GetKey(key))
+				yield return null;
 			waiting = false;
 			Canvas.RewriteValues();
 		}

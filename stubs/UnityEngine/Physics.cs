@@ -183,7 +183,7 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 	}
 
-	public class Collision
+	public class Collision2D
 	{
 		public GameObject gameObject { get; set; }
 	}

@@ -113,6 +113,10 @@ namespace Calretro.Game.Tests
 			}
 			Assert.Equal(1f, guy.transform.position.x, 1);
 			Assert.True(guy.IsGrounded);
+
+			var crate = Make("crate", null, typeof(Rigidbody2D));
+			lift.SendMessage("OnCollisionStay2D", new Collision2D { gameObject = crate });
+			Assert.Equal(0.05f * Calretro.Game.Unit.UnitBase.FORCE_PROPORTIAL, crate.GetComponent<Rigidbody2D>().velocity.x, 2);
 		}
 	}
 }

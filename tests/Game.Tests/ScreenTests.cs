@@ -95,6 +95,15 @@ namespace Calretro.Game.Tests
 			Assert.False(choose.transform.Find("frame").gameObject.activeSelf);
 			Key(KeyCode.RightArrow);
 			Assert.True(stripe.transform.Find("reset").gameObject.activeSelf);
+			Key(KeyCode.Escape);
+			Assert.False(anim.GetBool("pause") || anim.GetBool("isExit"));
+			anim.Play("Pause_idle");
+			Run(0.1f);
+			Key(KeyCode.Escape);
+			anim.Play("Pause_on");
+			Run(0.1f);
+			Key(KeyCode.RightArrow);
+			Key(KeyCode.RightArrow);
 			Key(KeyCode.Return);
 			Assert.True(anim.GetBool("isExit"));
 			anim.Play("Pause_exit_end");
@@ -124,6 +133,12 @@ namespace Calretro.Game.Tests
 			Key(KeyCode.Return);
 			Key(KeyCode.LeftArrow);
 			Assert.True(choose.transform.Find("yes").gameObject.activeSelf);
+			choose.GetComponent<UIPauseChoose>().isShow = false;
+			Run(0.1f);
+			Assert.False(choose.transform.Find("yes").gameObject.activeSelf || choose.transform.Find("frame").gameObject.activeSelf);
+			choose.GetComponent<UIPauseChoose>().isShow = true;
+			Run(0.1f);
+			Key(KeyCode.LeftArrow);
 			Key(KeyCode.Return);
 			Assert.True(anim.GetBool("isExit"));
 			anim.Play("Pause_exit_end");

@@ -42,7 +42,7 @@ namespace Calretro.Game.Gui
                 return null;
             }
             GameObject[] pointsTemp = new GameObject[10];
-            for (int i = 1, i_End = tFuelPoints.childCount; i <= i_End; i++)
+            for (int i = 1, i_End = pointsTemp.Length; i <= i_End; i++)
             {
                 pointsTemp[i - 1] = tFuelPoints.FindChild("f" + i).gameObject;
             }

@@ -282,7 +282,7 @@ namespace Calretro.Game.Gui.MultiScene.Winner
          {
             for(Int32 i = 0, t = playersUnit.Count; i < t; ++i)
             {
-               if(mPlayers[i].gameObject.activeSelf)
+               if(i < mPlayers.Length && mPlayers[i] != null && mPlayers[i].gameObject.activeSelf)
                {
                   // Поиск есть ли данный игрок в списке с ничейным результатом
                   if(datas.Exists(x => x.id == i))
@@ -300,7 +300,7 @@ namespace Calretro.Game.Gui.MultiScene.Winner
          {
             for(Int32 i = 0, t = playersUnit.Count; i < t; ++i)
             {
-               if(mPlayers[i].gameObject.activeSelf)
+               if(i < mPlayers.Length && mPlayers[i] != null && mPlayers[i].gameObject.activeSelf)
                {
                   if(i == datas[0].id)
                   {

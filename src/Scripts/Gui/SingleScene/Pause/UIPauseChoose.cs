@@ -99,6 +99,13 @@ namespace Calretro.Game.Gui.SingleScene.Pause
                     state.SetState(StChangeToNo);
                     break;
                 }
+                //--
+                if (!isShow)
+                {
+                    state.SetState(StIdle);
+                    break;
+                }
+                //--
                 if (parent.isPressA)
                 {
                     usedResult = UsedResult.yes;

@@ -36,15 +36,17 @@ namespace Calretro.Game.Gui.Single
 			Level level = MapManager.instance.GetLevel (this.levelName);
 			if (level != null) {
 				completed.SetActive (true);
-				collectedGun.SetActive(true);
-				if (level.weapon!=null) {
-					collectedGunOn.SetActive(true);
-					collectedGunOff.SetActive(false);
-				} else {
-					collectedGunOn.SetActive(false);
-					collectedGunOff.SetActive(true);
+				if (collectedGun != null) {
+					collectedGun.SetActive(true);
+					if (level.weapon!=null) {
+						collectedGunOn.SetActive(true);
+						collectedGunOff.SetActive(false);
+					} else {
+						collectedGunOn.SetActive(false);
+						collectedGunOff.SetActive(true);
+					}
 				}
-				if (level.blueprint!=null) {
+				if (level.blueprint!=null && blueprintCount != null) {
 					blueprintCount.transform.parent.gameObject.SetActive(true);
 					blueprintCount.text = string.Format("{0} / {1}",level.blueprint.collected,this.allBluepirntsCount);
 				}

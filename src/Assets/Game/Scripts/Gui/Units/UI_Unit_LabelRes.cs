@@ -23,6 +23,7 @@ namespace Calretro.Game.Gui.Units
 
         Transform leftButton, rightButton;
         Image leftColor, rightColor;
+        Color leftBackup, rightBackup;
 
         Resolution Txt
         {
@@ -40,6 +41,8 @@ namespace Calretro.Game.Gui.Units
 
             leftColor = leftButton.GetComponent<Image>();
             rightColor = rightButton.GetComponent<Image>();
+            leftBackup = leftColor.color;
+            rightBackup = rightColor.color;
         }
 
         public IEnumerator Start()
@@ -64,7 +67,7 @@ namespace Calretro.Game.Gui.Units
 
         public void ChangeLeft()
         {
-            LinkedListNode<Resolution> change = currentResolution.Previous;
+            LinkedListNode<Resolution> change = currentResolution != null ? currentResolution.Previous : null;
             if (change != null)
             {
                 currentResolution = change;
@@ -75,7 +78,7 @@ namespace Calretro.Game.Gui.Units
 
         public void ChangeRight()
         {
-            LinkedListNode<Resolution> change = currentResolution.Next;
+            LinkedListNode<Resolution> change = currentResolution != null ? currentResolution.Next : null;
             if (change != null)
             {
                 currentResolution = change;
@@ -86,7 +89,8 @@ namespace Calretro.Game.Gui.Units
 
         public void ConfirmSelected()
         {
-            Screen.SetResolution(currentResolution.Value.width, currentResolution.Value.height, Screen.fullScreen);
+            if (currentResolution != null)
+                Screen.SetResolution(currentResolution.Value.width, currentResolution.Value.height, Screen.fullScreen);
         }
 
         IEnumerator ShowSelected(Transform button, Image img)
@@ -95,7 +99,7 @@ namespace Calretro.Game.Gui.Units
             if (audioSource != null)
                 audioSource.Play();
             button.transform.localScale = Vector3.one * maxSizePress;
-            Color backupColor = img.color;
+            Color backupColor = img == leftColor ? leftBackup : rightBackup;
             img.color = colorPress;
             yield return new WaitForSeconds(showPressTime);
             button.transform.localScale = Vector3.one;

@@ -103,7 +103,8 @@ namespace Calretro.Game.Guns
                     startLaserPoint = ((Vector2)pointsShoot[lastRandomNumber.Value].position);
                     direction = (Vector2)GetChildShotPointDirection(lastRandomNumber.Value);
                 }
-                hit = Physics2D.Raycast(startLaserPoint, direction, gunLaser.distanceRay, gunLaser.layerMask);
+                hit = Physics2D.Raycast(startLaserPoint, direction, gunLaser.distanceRay, gunLaser.layerMask
+                    & ((Singleton.SingleTemp<Respawn.Respawn>.instance != null ? Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp : false) ? LayersManager.LAYER_MASK_PLAYER_FRIENDLY : LayersManager.LAYER_MASK_NO_PLAYER_FRIENDLY));
                 if (hit.collider != null)
                 {
                     sprite.OnDrawLaser(startLaserPoint, hit.point);
@@ -142,6 +143,7 @@ namespace Calretro.Game.Guns
         {
             currentShotPointName = namePoint;
             Shoot(bullet, shell, randomShoot, isRotate, gun);
+            currentShotPointName = null;
         }
 
         public void Awake()
@@ -227,7 +229,7 @@ namespace Calretro.Game.Guns
         {
             var clone = PoolManager.Instance.Pull(bullet, position, Quaternion.identity);
             BulletBase gunBase = clone.GetComponent<BulletBase>();
-			gunBase.WhoShoot = gun.unitArms.gObject;
+			gunBase.WhoShoot = gun.unitArms != null ? gun.unitArms.gObject : null;
 
 			gunBase.GunShoot = gun;
             gunBase.isPlayersFriendly = Singleton.SingleTemp<Respawn.Respawn>.instance!=null?Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp:false;

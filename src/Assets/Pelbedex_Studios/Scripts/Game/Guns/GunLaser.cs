@@ -130,7 +130,7 @@ namespace Calretro.Game.Guns
 				var sunitSoundGuns=unitSounds[(int)soundType];
 				if (sunitSoundGuns.Count>0) {
 					var sounditSoundGun = sunitSoundGuns [Utils.RandomRange (0, sunitSoundGuns.Count- 1)];
-					StartCoroutine (PlaySoundLoop (sounditSoundGun));
+					soundLoop = StartCoroutine (PlaySoundLoop (sounditSoundGun));
 				}
 
 
@@ -155,10 +155,13 @@ namespace Calretro.Game.Guns
 		}
 
 		protected bool isSoundLoop;
+		protected Coroutine soundLoop;
 
 		protected override void PlaySoundStop ()
 		{
 			isSoundLoop = false;
+			if (soundLoop != null)
+				StopCoroutine (soundLoop);
 			base.PlaySoundStop ();
 		}
 	}

@@ -66,7 +66,7 @@ namespace Calretro.Game.Gui.Multiplayer {
 			if (!int.TryParse (a.Value.name, out i)) {
 				return;
 			}
-			do {
+			while (w != null) {
 				if (!int.TryParse (w.Value.name, out wi)) {
 					break;
 				}
@@ -75,7 +75,7 @@ namespace Calretro.Game.Gui.Multiplayer {
 					return;
 				}
 				w = w.Next;
-			} while(w != null);
+			}
 			playersChoose.AddLast (a);
 		}
 

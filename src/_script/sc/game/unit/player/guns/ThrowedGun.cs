@@ -101,6 +101,7 @@ namespace Calretro.Game.Units.Player.Guns {
 			GameObject disappear = null;
 			if (disappearObject != null) {
 				disappear = PoolManager.Instance.Pull(disappearObject, transform.position, transform.rotation);
+				PoolManager.Instance.StartCoroutine(PushDisappear(disappear));
 			}
 			var fg = GetComponent<FirstAddGun>();
 			if (fg != null) {
@@ -109,18 +110,15 @@ namespace Calretro.Game.Units.Player.Guns {
 			else {
 				PoolManager.Instance.Push(gameObject);
 			}
-	
-			float time = Time.time + TIME_WAIT_FOR_DESTROY; 
-			do {
-				yield return true;
-			} while(Time.time < time);
-			if (disappear != null) {
-				PoolManager.Instance.Push(disappear);
-			}
 			
 			do {
 				yield return true;
 			} while(true);
+		}
+		
+		private System.Collections.IEnumerator PushDisappear(GameObject disappear) {
+			yield return new WaitForSeconds(TIME_WAIT_FOR_DESTROY);
+			PoolManager.Instance.Push(disappear);
 		}
 	}
 }

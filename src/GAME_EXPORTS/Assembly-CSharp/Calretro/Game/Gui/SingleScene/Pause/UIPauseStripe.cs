@@ -220,9 +220,14 @@ namespace Calretro.Game.Gui.SingleScene.Pause
 					state.SetState(StChangeToExit);
 					break;
 				}
-				else if (isPressA || isPressB)
+				else if (isPressA)
 				{
 					state.SetState(StPressReset);
+					break;
+				}
+				else if (isPressB)
+				{
+					state.SetState(StPressContinue);
 					break;
 				}
 				yield return true;

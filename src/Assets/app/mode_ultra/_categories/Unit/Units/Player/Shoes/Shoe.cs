@@ -149,7 +149,7 @@ namespace Calretro.Game.Units.Player.Shoes
 				var box = currentUnitHit as Box;
 				var stat = currentUnitHit as EnemyStatic;
 
-				if(box && box.notAffect.shoes || stat && stat.ignoreBoots) return false;
+				if(box && box.notAffect.shoes || stat && stat.ignoreBoots) continue;
 
 
 				if(currentUnitHit && ! listHitUnits.Exists(x=> x == currentUnitHit)) 
@@ -165,6 +165,7 @@ namespace Calretro.Game.Units.Player.Shoes
 					currentUnitHit.OnHit(hitMessage);				
 					listHitUnits.Add(currentUnitHit);
 				}
+				else if(currentUnitHit) continue;
 
 
 				if(effect.particle) StartCoroutine(ShowEfect()) ;	

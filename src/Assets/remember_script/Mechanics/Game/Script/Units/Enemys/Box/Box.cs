@@ -148,7 +148,7 @@ namespace Calretro.Game.Units.Enemys.Box
 			}
             elevatorVelocity = Vector2.zero;
         }
-        public void OnCollisionStay(Collision units) {
+        public void OnCollisionStay2D(Collision2D units) {
             var g = units.gameObject;
             var unitBase = g.GetComponent<UnitBase>();
             if (unitBase == null) {

@@ -51,7 +51,7 @@ namespace Calretro.Game.Units.CollectGift
         public bool IsActive {get; protected set;}
         private bool isGuyRange {
             get {
-                return Physics2D.OverlapCircle((Vector2)transform.position, radius, LayersManager.LAYER_MASK_PLAYER) != null;
+                return Physics2D.OverlapCircle(transform.position, radius, LayersManager.LAYER_MASK_PLAYER) != null;
             }
         }
         public virtual UnityEngine.Vector3 Direction { get { return Vector3.zero; } set {} }

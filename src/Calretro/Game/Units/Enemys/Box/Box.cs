@@ -111,7 +111,7 @@ namespace Calretro.Game.Units.Enemys.Box
         public virtual void OnDrawGizmos () {
             if ( usedGravity ) {
                 Vector2 cSize   = ((BoxCollider2D)GetComponent<Collider2D>()).size   ;
-                Vector2 cOffset = ((Collider2D)GetComponent<Collider2D>()).offset ;
+                Vector2 cOffset = GetComponent<Collider2D>().offset ;
 
                 float sizeX = cSize.x * SHRINK_SIZE_X;
 				
@@ -253,7 +253,7 @@ namespace Calretro.Game.Units.Enemys.Box
             var me = gameObject;
             foreach (var ub in liftUnits) {
                 if ( ub.lastHitLeft == me || ub.lastHitRight == me ) {
-                    ub.transform.Translate((Vector3)elevatorVelocity);
+                    ub.transform.Translate(elevatorVelocity);
                 }
             }
             liftUnits.Clear();

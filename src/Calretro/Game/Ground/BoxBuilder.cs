@@ -102,18 +102,18 @@ namespace Calretro.Game.Ground
 
         void BuildBox3D(Transform t, Vector3 center, Vector3 size)
         {
-            var mate = t.position + center + new Vector3(0, 0, zPosition);
-            var point = new Vector3(size.x, size.y, zDepth);
+            var boxPosition = t.position + center + new Vector3(0, 0, zPosition);
+            var boxSize = new Vector3(size.x, size.y, zDepth);
 
             var box3d = new GameObject("BoxBuilder[Box 3d] - " + t.name);
-            box3d.transform.position = mate;
+            box3d.transform.position = boxPosition;
             box3d.transform.rotation = t.rotation;
             box3d.layer = layerIndex;
             box3d.transform.parent = t;
 
             var boxCollider = box3d.AddComponent<BoxCollider>();
             boxCollider.center = Vector3.zero;
-            boxCollider.size = point;
+            boxCollider.size = boxSize;
         }
     }
 }

@@ -78,10 +78,10 @@ namespace Calretro.Game.Ground
             tp.layer = LayersManager.LAYER_INDEX_SCREEN_OFFSET_BULLET;
             tp.transform.parent = transform;
             tp.transform.localPosition = Vector3.zero;
-            var tot = tp.AddComponent<BoxCollider2D>();
-            tot.isTrigger = true;
-            tot.offset = inArea.offsetCenter;
-            tot.size = inArea.size;
+            var trigger = tp.AddComponent<BoxCollider2D>();
+            trigger.isTrigger = true;
+            trigger.offset = inArea.offsetCenter;
+            trigger.size = inArea.size;
         }
 
         public void Update()

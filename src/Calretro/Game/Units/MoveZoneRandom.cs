@@ -47,7 +47,7 @@ namespace Calretro.Game.Units
 		
 		private Vector2 firstPosition;
 		private Vector2 offsetMove;
-		private Vector2 lastSpeed;
+		private Vector2 lastPosition;
 		private float currentAngleMove;
 
 		private float speedRandomTime {
@@ -84,7 +84,7 @@ namespace Calretro.Game.Units
 			rb = GetComponent<Rigidbody2D> ();
 			tm = transform;			
 			firstPosition = tm.position;
-			lastSpeed = rb.position;
+			lastPosition = rb.position;
 			
 			states = new States (StRandomMove, true);
 		}
@@ -100,11 +100,11 @@ namespace Calretro.Game.Units
 			myPos += offsetMove;
 			rb.position = myPos;
 			
-			var s = ((rb.position.x - lastSpeed.x) * 10);
+			var s = ((rb.position.x - lastPosition.x) * 10);
 			rb.rotation = Mathf.SmoothDamp (rb.rotation, s * -angleMoveMax, ref currentAngleMove, 1.5f);
 
 			offsetMove = Vector2.zero;
-			lastSpeed = rb.position;
+			lastPosition = rb.position;
 		}
 
 		protected IEnumerator<bool> StRandomMove ()

@@ -64,9 +64,9 @@ namespace Calretro.Game.Units.Enemys.Thug
 
 		public System.Nullable<Vector2> DirGuyOnDetection {
 			get {
-				var isRight = guyOnDetectionArea ?? currentGuyInAboveArea;
-				if (isRight != null) {
-					return (isRight.position - tme.position).x < 0 ? Vector2.left : Vector2.right;
+				var guy = guyOnDetectionArea ?? currentGuyInAboveArea;
+				if (guy != null) {
+					return (guy.position - tme.position).x < 0 ? Vector2.left : Vector2.right;
 				}
 				return null;
 			}
@@ -133,9 +133,9 @@ namespace Calretro.Game.Units.Enemys.Thug
 		
 		public bool isCanJump {
 			get {
-				var x = thug.DirGuyOnDetection;
-				return x != null 
-					? (x.Value.x <= 0 ? jumpZoneLeft.isCanJump : jumpZoneRight.isCanJump) 
+				var dirGuy = thug.DirGuyOnDetection;
+				return dirGuy != null 
+					? (dirGuy.Value.x <= 0 ? jumpZoneLeft.isCanJump : jumpZoneRight.isCanJump) 
 					: false;
 			}
 		}

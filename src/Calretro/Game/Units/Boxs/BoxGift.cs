@@ -101,8 +101,7 @@ namespace Calretro.Game.Units.Boxs
         #region function
         public void OnTriggerEnter2D(Collider2D other)
         {
-            string tag = other.tag;
-            if (tag == "Player" && guyOpen == null)
+            if (other.tag == "Player" && guyOpen == null)
             {
                 guyOpen = other;
             }

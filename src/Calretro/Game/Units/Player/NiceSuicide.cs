@@ -161,8 +161,6 @@ namespace Calretro.Game.Units.Player
 
 		IEnumerator<bool> StUsed()
 		{
-			var pos = transform.position;
-
 			if(unitToShow != null) 
 			{
 				Instantiate(unitToShow, transform.position, Quaternion.identity);

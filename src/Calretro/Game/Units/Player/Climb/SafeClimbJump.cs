@@ -13,10 +13,9 @@ namespace Calretro.Game.Units.Player.Climb
 		public bool isCanCatch
 		{
 			get {
-				Collider2D s = Physics2D.OverlapCircle(tme.position + new Vector3(0, Unit.UnitBase.ConvertVelocityToTransformOffset(guy.body.velocity.y)), 
-				                                       colliRay,
-				                                       layers);
-				return s == null;
+				return Physics2D.OverlapCircle(tme.position + new Vector3(0, Unit.UnitBase.ConvertVelocityToTransformOffset(guy.body.velocity.y)), 
+				                               colliRay,
+				                               layers) == null;
 			}
 		}
 

@@ -41,7 +41,7 @@ namespace Calretro.Game.Units.Player.Grenades
 			}
 		}
 
-		public bool isThrow { get { return state == new States.StateMethod(StThrow); }}
+		public bool isThrow { get { return state == StThrow; }}
 
 		public bool isActive {get;set;}
 

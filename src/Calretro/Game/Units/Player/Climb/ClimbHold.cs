@@ -37,13 +37,13 @@ namespace Calretro.Game.Units.Player.Climb
 			}
 		}
 
-		ClimbHold(Vector2 p, float r, SafeClimbJump tm, Guy g)
+		ClimbHold(Vector2 p, float r, SafeClimbJump safeClimbJump, Guy g)
 		{
 			position = p;
 			radius = r;
 			IsClimb = false;
 			climbGround = null;
-			safeClimb = tm;
+			safeClimb = safeClimbJump;
 			guy = g;
 		}
 

@@ -14,192 +14,129 @@ namespace Calretro.Game.SteamAchievements{
         public enum AchieveNames{
             SimlJarNumber21,
             // 橘子汽水瓶子21
-            // 橘子汽水瓶子21
             SimlJarNumber22,
-            // 橘子汽水瓶子22
             // 橘子汽水瓶子22
             SimlJarNumber23,
             // 橘子汽水瓶子23
-            // 橘子汽水瓶子23
             SimlJarNumber24,
-            // 橘子汽水瓶子24
             // 橘子汽水瓶子24
             SimlHalfJamInIt,
             // 半瓶子酒啊
-            // 半瓶子酒啊
             SimlBigCoin,
-            // 大饼
             // 大饼
             SimlLargeCoin,
             // 大饼饼
-            // 大饼饼
             SimlHugeCoin,
-            // 超大饼饼
             // 超大饼饼
             SimlMassiveCoin,
             // 大到爆炸了
-            // 大到爆炸了
             SimlGrandCoin,
-            // 方形大饼饼
             // 方形大饼饼
             SimlWhoppingCoin,
             // 幺疙瘩饼饼
-            // 幺疙瘩饼饼
             SimlBunnyTrapped,
-            // 兔子落地
             // 兔子落地
             SimlBunnyTrap,
             // 兔子射鸟
-            // 兔子射鸟
             Siml12Karat,
-            // 12K
             // 12K
             SimlNoDrinkingAndTubing,
             // 烂漫芬芳友谊苹果汽水谅解泥
-            // 烂漫芬芳友谊苹果汽水谅解泥
             HGWellDone,
-            //做的好
             //做的好
             HGFirstPrint,
             //初印
-            //初印
             HGFirePower,
-            //火力全开
             //火力全开
             HGOutOfPaper,
             //纤薄的自由
-            //纤薄的自由
             HGAmmore,
-            //超越子弹
             //超越子弹
             HGWallerExplorer,
             //墙内乐园
-            //墙内乐园
             SimlJarNumber1,
-            // 橘子汽水瓶子1
             // 橘子汽水瓶子1
             SimlJarNumber2,
             // 橘子汽水瓶子2
-            // 橘子汽水瓶子2
             SimlJarNumber3,
-            // 橘子汽水瓶子3
             // 橘子汽水瓶子3
             SimlJarNumber4,
             // 橘子汽水瓶子4
-            // 橘子汽水瓶子4
             SimlJarNumber5,
-            // 橘子汽水瓶子5
             // 橘子汽水瓶子5
             SimlJarNumber6,
             // 橘子汽水瓶子
-            // 橘子汽水瓶子
             SimlJarNumber7,
-            // 橘子汽水瓶子
             // 橘子汽水瓶子
             SimlJarNumber8,
             // 橘子汽水瓶子
-            // 橘子汽水瓶子
             SimlJarNumber9,
-            // 橘子汽水瓶子9
             // 橘子汽水瓶子9
             SimlJarNumber10,
             // 橘子汽水瓶子10
-            // 橘子汽水瓶子10
             SimlJarNumber11,
-            // 橘子汽水瓶子11
             // 橘子汽水瓶子11
             SimlJarNumber12,
             // 橘子汽水瓶子12
-            // 橘子汽水瓶子12
             SimlNoJamInIt,
-            // 真爽啊
             // 真爽啊
             SimlHotGuns,
             // 烫手的左右射手
-            // 烫手的左右射手
             SimlMinigun,
-            // 机枪大师
             // 机枪大师
             SimlAssaultRifle,
             // 突击步枪大师
-            // 突击步枪大师
             SimlBlaster,
-            // 爆破枪大师
             // 爆破枪大师
             SimlFlamethrower,
             // 喷火器大师
-            // 喷火器大师
             SimlRepeater,
-            // 连发枪大师
             // 连发枪大师
             SimlHotRifle,
             // 烫手大师
-            // 烫手大师
             SimlPlasmaGun,
-            // 等离子枪大师
             // 等离子枪大师
             SimlImpulser,
             // 电力枪大师
-            // 电力枪大师
             SimlWtfish,
-            // 鱼？？？
             // 鱼？？？
             HGBoxBasher, 
             // 箱体摧毁者
-            // 箱体摧毁者
             HGGetThatChoppa,
-            //H去你的直升机
             //H去你的直升机
             HGBadge1,
             //徽章
-            //徽章
             HGBadge2,
-            //徽章
             //徽章
             HGBadge3,
             //徽章
-            //徽章
             HGBadge4,
-            //徽章
             //徽章
             HGBadge5,
             //徽章
-            //徽章
             HGBadge6,
-            //徽章
             //徽章
             HGBadge7,
             //徽章
-            //徽章
             HGBadge8,
-            //徽章
             //徽章
             SimlJarNumber13,
             // 橘子汽水瓶子13
-            // 橘子汽水瓶子13
             SimlJarNumber14,
-            // 橘子汽水瓶子14
             // 橘子汽水瓶子14
             SimlJarNumber15,
             // 橘子汽水瓶子15
-            // 橘子汽水瓶子15
             SimlJarNumber16,
-            // 橘子汽水瓶子16
             // 橘子汽水瓶子16
             SimlJarNumber17,
             // 橘子汽水瓶子17
-            // 橘子汽水瓶子17
             SimlJarNumber18,
-            // 橘子汽水瓶子18
             // 橘子汽水瓶子18
             SimlJarNumber19,
             // 橘子汽水瓶子19
-            // 橘子汽水瓶子19
             SimlJarNumber20,
             // 橘子汽水瓶子20
-            // 橘子汽水瓶子20
             MDTheAstronaut,
-            //宇航员
             //宇航员
             MDWheresTheDummy,
             // 找找人偶

@@ -74,7 +74,7 @@ namespace Calretro.Game.Guns
 		public override void Awake ()
 		{
 			InitFx ();
-            layerMask = LayersManager.GetLayerMask(bullet.GetComponent<Calretro.Game.Bullets.NormalBullet>().layers);
+            layerMask = LayersManager.GetLayerMask(bullet.GetComponent<NormalBullet>().layers);
 		}
 
 		public override void Update ()

@@ -8,7 +8,7 @@ using Calretro.Game.Singleton;
 
 namespace Calretro.Game.SteamAchievements{
 	[DisallowMultipleComponent]
-	public class SteamAchieveManager : Calretro.Game.Singleton.SingleDontDestroy<SteamAchieveManager>
+	public class SteamAchieveManager : SingleDontDestroy<SteamAchieveManager>
 	{	
         [Serializable]
         public enum AchieveNames{
@@ -287,64 +287,64 @@ namespace Calretro.Game.SteamAchievements{
                 }
                 
                
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.Siml12Karat);
+                achieve = Achievement.Build(AchieveNames.Siml12Karat);
                 if(achieve != null){
                     achievements.Add(AchieveNames.Siml12Karat.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.SimlNoDrinkingAndTubing);
+                achieve = Achievement.Build(AchieveNames.SimlNoDrinkingAndTubing);
                 if(achieve != null){
                     achievements.Add(AchieveNames.SimlNoDrinkingAndTubing.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGWellDone);
+                achieve = Achievement.Build(AchieveNames.HGWellDone);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGWellDone.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBoxBasher);
+                achieve = Achievement.Build(AchieveNames.HGBoxBasher);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBoxBasher.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGGetThatChoppa);
+                achieve = Achievement.Build(AchieveNames.HGGetThatChoppa);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGGetThatChoppa.ToString(), achieve);
                 }
                 
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.MDTheAstronaut);
+                achieve = Achievement.Build(AchieveNames.MDTheAstronaut);
                 if(achieve != null){
                     achievements.Add(AchieveNames.MDTheAstronaut.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.MDWheresTheDummy);
+                achieve = Achievement.Build(AchieveNames.MDWheresTheDummy);
                 if(achieve != null){
                     achievements.Add(AchieveNames.MDWheresTheDummy.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge1);
+                achieve = Achievement.Build(AchieveNames.HGBadge1);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge1.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge2);
+                achieve = Achievement.Build(AchieveNames.HGBadge2);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge2.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge3);
+                achieve = Achievement.Build(AchieveNames.HGBadge3);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge3.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge4);
+                achieve = Achievement.Build(AchieveNames.HGBadge4);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge4.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge5);
+                achieve = Achievement.Build(AchieveNames.HGBadge5);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge5.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge6);
+                achieve = Achievement.Build(AchieveNames.HGBadge6);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge6.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge7);
+                achieve = Achievement.Build(AchieveNames.HGBadge7);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge7.ToString(), achieve);
                 }
-                achieve = Achievement.Build(Calretro.Game.SteamAchievements.SteamAchieveManager.AchieveNames.HGBadge8);
+                achieve = Achievement.Build(AchieveNames.HGBadge8);
                 if(achieve != null){
                     achievements.Add(AchieveNames.HGBadge8.ToString(), achieve);
                 }

@@ -78,8 +78,7 @@ namespace Calretro.Game.Cloner
 
         private IEnumerator Clone()
         {
-            DateTime now = DateTime.Now;
-            UnityEngine.Random.seed = (int)now.Ticks;
+            UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
             currentCountClone = 0;
             do
             {

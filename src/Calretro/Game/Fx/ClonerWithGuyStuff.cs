@@ -42,8 +42,7 @@ namespace Calretro.Game.Fx
 
         protected override IEnumerator Clone()
         {
-            DateTime now = DateTime.Now;
-            UnityEngine.Random.seed = (int)now.Ticks;
+            UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
             currentCountClone = 0;
             do
             {

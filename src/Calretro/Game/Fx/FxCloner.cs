@@ -92,8 +92,7 @@ namespace Calretro.Game.Fx
 
         protected virtual IEnumerator Clone()
         {
-            DateTime now = DateTime.Now;
-            UnityEngine.Random.seed = (int)now.Ticks;
+            UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
             currentCountClone = 0;
             do
             {

@@ -97,8 +97,7 @@ namespace Calretro.Game.Guns
             {
                 var startLaserPoint = ((Vector2)pointsShoot[0].position);
                 var direction = (Vector2)GetChildShotPointDirection(0);
-                var t = lastRandomNumber;
-                if (t != null)
+                if (lastRandomNumber != null)
                 {
                     startLaserPoint = ((Vector2)pointsShoot[lastRandomNumber.Value].position);
                     direction = (Vector2)GetChildShotPointDirection(lastRandomNumber.Value);

@@ -92,7 +92,7 @@ namespace Calretro.Game.Units.Bosses.L7.Guns
 				yield return true;
 			} while (gunTurrentLeft.IsEnergy);
 			Vector3 positionFallOut = fallOutLeft + (Vector2)gunTurrentLeft.transform.position;
-			GameObject outGun = Instantiate(fallOutGun, positionFallOut, Quaternion.identity) as GameObject;
+			Instantiate(fallOutGun, positionFallOut, Quaternion.identity);
 
 			states.SetState(StDestroy);
 		}
@@ -103,7 +103,7 @@ namespace Calretro.Game.Units.Bosses.L7.Guns
 				yield return true;
 			} while (gunTurrentRight.IsEnergy);
 			Vector3 positionFallOut = fallOutRight + (Vector2)gunTurrentRight.transform.position;
-			GameObject outGun = Instantiate(fallOutGun, positionFallOut, Quaternion.identity) as GameObject;
+			Instantiate(fallOutGun, positionFallOut, Quaternion.identity);
 			
 			states.SetState(StDestroy);
 		}

@@ -198,10 +198,10 @@ namespace Calretro.Game.Guns
             }
 
             //wyrzucenie shells
-            var coin = PoolManager.Instance.Pull(shell, pointBulletShells.position, Quaternion.identity);
-            if (coin != null)
+            var shellClone = PoolManager.Instance.Pull(shell, pointBulletShells.position, Quaternion.identity);
+            if (shellClone != null)
             {
-                var bulletShells = coin.GetComponent<BulletShell>();
+                var bulletShells = shellClone.GetComponent<BulletShell>();
                 if (bulletShells != null)
                 {
                     bulletShells.Throw(pointBulletShells.position, pointBulletShells.localRotation * Vector2.up);
@@ -227,15 +227,15 @@ namespace Calretro.Game.Guns
         protected virtual void Shot(Vector3 position, Vector3 direction, GameObject bullet, bool isRotate, Gun gun)
         {
             var clone = PoolManager.Instance.Pull(bullet, position, Quaternion.identity);
-            BulletBase gunBase = clone.GetComponent<BulletBase>();
-			gunBase.WhoShoot = gun.unitArms != null ? gun.unitArms.gObject : null;
+            BulletBase bulletBase = clone.GetComponent<BulletBase>();
+			bulletBase.WhoShoot = gun.unitArms != null ? gun.unitArms.gObject : null;
 
-			gunBase.GunShoot = gun;
-            gunBase.isPlayersFriendly = Singleton.SingleTemp<Respawn.Respawn>.instance!=null?Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp:false;
+			bulletBase.GunShoot = gun;
+            bulletBase.isPlayersFriendly = Singleton.SingleTemp<Respawn.Respawn>.instance!=null?Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp:false;
             if (isRotate)
-                gunBase.RotateToDirectionMove = direction;
+                bulletBase.RotateToDirectionMove = direction;
             else
-                gunBase.Direction = direction;
+                bulletBase.Direction = direction;
             currentShotPointName = null;
         }
 

@@ -127,10 +127,10 @@ namespace Calretro.Game.Guns
 		{
 			if (soundType==SoundType.fire)
 			{
-				var sunitSoundGuns=unitSounds[(int)soundType];
-				if (sunitSoundGuns.Count>0) {
-					var sounditSoundGun = sunitSoundGuns [Utils.RandomRange (0, sunitSoundGuns.Count- 1)];
-					soundLoop = StartCoroutine (PlaySoundLoop (sounditSoundGun));
+				var soundGuns=unitSounds[(int)soundType];
+				if (soundGuns.Count>0) {
+					var soundGun = soundGuns [Utils.RandomRange (0, soundGuns.Count- 1)];
+					soundLoop = StartCoroutine (PlaySoundLoop (soundGun));
 				}
 
 

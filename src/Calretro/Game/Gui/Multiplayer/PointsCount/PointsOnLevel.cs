@@ -14,10 +14,8 @@ namespace Calretro.Game.Gui.Multiplayer.PointsCount {
 			Level l = levelPoints.GetLevel (name);
 			Player p = null;
 			if (l.players != null) {
-				ColumnView t;
 				foreach (var i in allColumns) {
-					t = i;
-					p = l.players.Find (x => x.id == t.playerId);
+					p = l.players.Find (x => x.id == i.playerId);
 					if (p != null) {
 						i.pointView = p.winners;
 						allTxt [i.playerId].text = p.winners.ToString ();

@@ -157,22 +157,22 @@ namespace Calretro.Game.Gui.Multiplayer.ModeOptions
 
          units = new LinkedList<UIModeUnit>();
          UIModeUnit unit = null;
-         Transform iiSearch = null;
+         Transform child = null;
          for(Int32 i = 0, t = transform.childCount; i < t; ++i)
          {
-            iiSearch = transform.FindChild((i + 1).ToString());
-            if(iiSearch == null) break;
-            unit = iiSearch.GetComponent<UIModeUnit>();
+            child = transform.FindChild((i + 1).ToString());
+            if(child == null) break;
+            unit = child.GetComponent<UIModeUnit>();
             if(unit != null)
             {
                units.AddLast(unit);
             }
          }
 
-         iiSearch = transform.FindChild("go");
-         if(iiSearch != null)
+         child = transform.FindChild("go");
+         if(child != null)
          {
-            unit = iiSearch.GetComponent<UIModeUnit>();
+            unit = child.GetComponent<UIModeUnit>();
             if(unit != null)
             {
                units.AddLast(unit);

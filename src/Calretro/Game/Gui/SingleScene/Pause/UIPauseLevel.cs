@@ -111,7 +111,7 @@ namespace Calretro.Game.Gui.SingleScene.Pause
         }
         public virtual void Update()
         {
-            if ((bool)state)
+            if (state)
             {
                 state.Update();
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Calretro.Game.ControlPad;
 using Calretro.Game.Gui;
-using Calretro.Game.Gui;
 using Calretro.Game.Inputs;
 using Calretro.Game.Inputs.MusicSound;
 using UnityEngine;

@@ -66,8 +66,8 @@ namespace Calretro.Game.Gui.GameGUI.Grenades
     }
     class UIGrenadePoints
     {
-        private static readonly string FUEL_POINTS = "_granade";
-        private static readonly string FUEL_POINTS_SECOND_NAME = "_granades";
+        private static readonly string GRENADE_POINTS = "_granade";
+        private static readonly string GRENADE_POINTS_SECOND_NAME = "_granades";
         //--
         private GameObject[] points;
         private int _pointsCount;
@@ -100,27 +100,27 @@ namespace Calretro.Game.Gui.GameGUI.Grenades
 
         public static UIGrenadePoints Build(Transform root)
         {
-            Transform tFuelPoints = root.FindChild(FUEL_POINTS);
-            if (tFuelPoints == null)
+            Transform tGrenadePoints = root.FindChild(GRENADE_POINTS);
+            if (tGrenadePoints == null)
             {
-                tFuelPoints = root.FindChild(FUEL_POINTS_SECOND_NAME);
-                if (tFuelPoints == null)
+                tGrenadePoints = root.FindChild(GRENADE_POINTS_SECOND_NAME);
+                if (tGrenadePoints == null)
                 {
                     return null;
                 }
             }
-            if (tFuelPoints.childCount < 10)
+            if (tGrenadePoints.childCount < 10)
             {
                 return null;
             }
             GameObject[] pointsTemp = new GameObject[15];
             Transform point = null;
-            for (int i = 1, i_End = tFuelPoints.childCount; i <= i_End; i++)
+            for (int i = 1, i_End = tGrenadePoints.childCount; i <= i_End; i++)
             {
-                    point = tFuelPoints.FindChild("f" + i);
+                    point = tGrenadePoints.FindChild("f" + i);
                 if (point == null)
                 {
-                    point = tFuelPoints.FindChild(string.Format("{0}", i));
+                    point = tGrenadePoints.FindChild(string.Format("{0}", i));
                 }
                 if (point != null)
                 {

@@ -274,7 +274,7 @@ namespace Calretro.Game.Units.Enemys.Box
             Vector2 start   = position + cOffset + new Vector2(-sizeX * 0.5f, - cSize.y * 0.5f);
 
             int        count = 0;
-            GameObject none  = null;
+            GameObject unitUnder = null;
 			RaycastHit2D h;
             
             Transform t;
@@ -289,7 +289,7 @@ namespace Calretro.Game.Units.Enemys.Box
                         layer   = t.gameObject.layer;
                         if (layer == LayersManager.LAYER_INDEX_ENEMY ||
                             layer == LayersManager.LAYER_INDEX_PLAYER) {
-                            none = t.gameObject;
+                            unitUnder = t.gameObject;
                         }
                         else {
                             if (isTranslate) {
@@ -301,7 +301,7 @@ namespace Calretro.Game.Units.Enemys.Box
                 }
                 start +=  space;   
             }
-            return none;
+            return unitUnder;
         }
         
         protected void SpriteRandomTurnOn () {
@@ -325,15 +325,15 @@ namespace Calretro.Game.Units.Enemys.Box
         }
         
         protected Transform GetShakeBody () {
-            List<Transform> _hides = new List<Transform> ();
+            List<Transform> _shown = new List<Transform> ();
             foreach (Transform t in transform) {
                 if (t.name == FX_BOX || !t.GetComponent <SpriteRenderer>().enabled)
                     continue;
-                _hides.Add ( t );
+                _shown.Add ( t );
             }
-            if ( _hides.Count < 1 )
+            if ( _shown.Count < 1 )
                 return null;
-            return _hides [ Utils.RandomRange (0, _hides.Count - 1) ];
+            return _shown [ Utils.RandomRange (0, _shown.Count - 1) ];
         }
         protected Vector3 currentSpeed (float angle, float maxSpeed) {
             return Vector3.down * (Time.deltaTime * maxSpeed * Mathf.Sin (Mathf.Clamp (angle, 0f, Mathf.PI / 2)));

@@ -72,14 +72,15 @@ namespace Calretro.Game.Guns
         public virtual void OnDrawLaser(GunLaser gunLaser)
         {
             RaycastHit2D hit;
+            var layerMask = gunLaser.layerMask
+                & ((Singleton.SingleTemp<Respawn.Respawn>.instance != null ? Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp : false) ? LayersManager.LAYER_MASK_PLAYER_FRIENDLY : LayersManager.LAYER_MASK_NO_PLAYER_FRIENDLY);
             if (!gunLaser.randomlyShoot)
             {
                 for (int i = 0, count = pointsShoot.Count; i < count; i++)
                 {
                     var direction = (Vector2)GetChildShotPointDirection(i);
 
-                    hit = Physics2D.Raycast(pointsShoot[i].position, direction, gunLaser.distanceRay, gunLaser.layerMask
-                        & ((Singleton.SingleTemp<Respawn.Respawn>.instance != null ? Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp : false) ? LayersManager.LAYER_MASK_PLAYER_FRIENDLY : LayersManager.LAYER_MASK_NO_PLAYER_FRIENDLY));
+                    hit = Physics2D.Raycast(pointsShoot[i].position, direction, gunLaser.distanceRay, layerMask);
                     if (hit.collider != null)
                     {
                         sprite.OnDrawLaser(pointsShoot[i].position, hit.point);
@@ -102,8 +103,7 @@ namespace Calretro.Game.Guns
                     startLaserPoint = ((Vector2)pointsShoot[lastRandomNumber.Value].position);
                     direction = (Vector2)GetChildShotPointDirection(lastRandomNumber.Value);
                 }
-                hit = Physics2D.Raycast(startLaserPoint, direction, gunLaser.distanceRay, gunLaser.layerMask
-                    & ((Singleton.SingleTemp<Respawn.Respawn>.instance != null ? Singleton.SingleTemp<Respawn.Respawn>.instance.isCoOp : false) ? LayersManager.LAYER_MASK_PLAYER_FRIENDLY : LayersManager.LAYER_MASK_NO_PLAYER_FRIENDLY));
+                hit = Physics2D.Raycast(startLaserPoint, direction, gunLaser.distanceRay, layerMask);
                 if (hit.collider != null)
                 {
                     sprite.OnDrawLaser(startLaserPoint, hit.point);
